@@ -130,6 +130,19 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void MicroCrossoverEntersOnMicroBarsAboveTheLatestMinuteBar()
+		{
+			NQ15minReversal s = new NQ15minReversal();
+			s.SetState(State.SetDefaults);
+			s.UseMicroCrossover = true;
+			s.SetState(State.Configure);
+			s.Instrument = Nq;
+			Bars[] primaryAndMinute = Build(2, "10:00", "100 100 100 100 100 111 99 100 100 112 99 100");
+			s.Run(primaryAndMinute[0], primaryAndMinute[1], Build(1, "10:00", "110 112 104 105 103 109 102 108")[0]);
+			Assert.Equal(new[] { "Long Entry StopLimit 111.25 Filled" }, s.Orders.Select(o => o.Name + " " + o.OrderType + " " + o.StopPrice + " " + o.OrderState));
+		}
+
 		// The signal bar's stop-limit entry, then the next primary bar.
 		[Theory]
 		[InlineData(OrderState.Cancelled, "110 112 104 105 103 109 102 108 108 109 107 107.5")]

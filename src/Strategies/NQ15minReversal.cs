@@ -336,7 +336,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 					if(Times[0][0].TimeOfDay <= EndTime.TimeOfDay)
 						BackBrush = S1Color;
 				}
-			
+			}
 			if(UseATR)
 			{
 				// Converts ATR from price to ticks. For example, an ATR of 10 points with a 0.25
@@ -709,7 +709,6 @@ namespace NinjaTrader.NinjaScript.Strategies
 			{
 				SetStopLoss("Long Entry", CalculationMode.Ticks, FixedStopLong, false);
 				SetStopLoss("Short Entry", CalculationMode.Ticks, FixedStopShort, false);
-			}
 			}
 		}
 
