@@ -56,6 +56,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 			get { return Name; }
 		}
 
+		[XmlIgnore]
 		public State State { get; private set; }
 
 		[XmlIgnore]
@@ -79,7 +80,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 		[XmlIgnore]
 		public Dictionary<DateTime, Brush> BarBrushes { get; private set; }
 
-		public SystemPerformance SystemPerformance { get; private set; }
+		public SystemPerformance SystemPerformance { get; }
 
 		protected int BarsInProgress { get; private set; }
 
@@ -142,7 +143,6 @@ namespace NinjaTrader.NinjaScript.Strategies
 
 		protected Brush BackBrush
 		{
-			get { return BackBrushes.GetValueOrDefault(Bars.Time[0]); }
 			set { BackBrushes[Bars.Time[0]] = value; }
 		}
 

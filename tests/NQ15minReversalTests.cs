@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Media;
+using System.Xml.Serialization;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
 using NinjaTrader.NinjaScript;
@@ -231,6 +233,26 @@ namespace Tests
 				else
 					Assert.StartsWith(banner, ((TextFixed)s.DrawObjects["MaxPnL"]).Text);
 			}
+		}
+
+		[Fact]
+		public void SettingsAreSavedAndRestored()
+		{
+			NQ15minReversal s = new NQ15minReversal();
+			s.SetState(State.SetDefaults);
+			s.BackGroundColor = Brushes.Red;
+			s.EMA1Color = new Brush("#FF102030");
+			s.StartTime = DateTime.Parse("10:45");
+			s.Qty = 3;
+			s.SLATR = 1.5;
+			s.UseATR = true;
+			s.UseFixedStop = false;
+			s.DrawType = TextPosition.TopLeft;
+			StringWriter xml = new StringWriter();
+			new XmlSerializer(typeof(NQ15minReversal)).Serialize(xml, s);
+			NQ15minReversal r = (NQ15minReversal)new XmlSerializer(typeof(NQ15minReversal)).Deserialize(new StringReader(xml.ToString()));
+			Assert.Equal(new object[] { "Red", "#FF102030", "Red", "10:45", "14:15", 3, 1.5, true, false, TextPosition.TopLeft, "NQ_15min_Reversal v2.0.5" },
+				new object[] { r.BackGroundColor.ToString(), r.EMA1Color.ToString(), r.EMA2Color.ToString(), r.StartTime.ToString("HH:mm"), r.EndTime.ToString("HH:mm"), r.Qty, r.SLATR, r.UseATR, r.UseFixedStop, r.DrawType, r.Name });
 		}
 
 		[Fact]

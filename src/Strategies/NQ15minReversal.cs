@@ -928,8 +928,8 @@ namespace NinjaTrader.NinjaScript.Strategies
 			[Browsable(false)]
 			public string BackColorSerialize
 			{
-				get { return Serialize.BrushToString(BackBrush); }
-				set { BackBrush = Serialize.StringToBrush(value); }
+				get { return Serialize.BrushToString(BackGroundColor); }
+				set { BackGroundColor = Serialize.StringToBrush(value); }
 			}
 			
 			[NinjaScriptProperty]
