@@ -192,16 +192,20 @@ namespace Tests
 		[InlineData(false, false, false, "Error2")]
 		public void StopOptionCheckShowsBannerAndTakesNoTrade(bool atr, bool fixedStop, bool trailing, string banner)
 		{
-			NQ15minReversal s = new NQ15minReversal();
-			s.SetState(State.SetDefaults);
-			s.UseATR = atr;
-			s.UseFixedStop = fixedStop;
-			s.UseTrailingStop = trailing;
-			s.SetState(State.Configure);
-			s.Instrument = Nq;
-			s.Run(Build(2, "10:00", "110 112 104 105 103 108 102 108 108 145 60 140"));
-			Assert.Contains(banner, s.DrawObjects.Keys);
-			Assert.Empty(s.Orders);
+			foreach (bool micro in new[] { false, true })
+			{
+				NQ15minReversal s = new NQ15minReversal();
+				s.SetState(State.SetDefaults);
+				s.UseATR = atr;
+				s.UseFixedStop = fixedStop;
+				s.UseTrailingStop = trailing;
+				s.UseMicroCrossover = micro;
+				s.SetState(State.Configure);
+				s.Instrument = Nq;
+				s.Run(Build(micro ? 3 : 2, "10:00", "110 112 104 105 103 108 102 108 108 145 60 140"));
+				Assert.Contains(banner, s.DrawObjects.Keys);
+				Assert.Empty(s.Orders);
+			}
 		}
 
 		// Day one: a 1-point trade passes the $10 limit, and a later signal is not taken. Day two trades again.

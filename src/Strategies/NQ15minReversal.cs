@@ -512,8 +512,11 @@ namespace NinjaTrader.NinjaScript.Strategies
 
 			// In micro mode, signals are evaluated on each micro tick bar update instead of the
 			// primary bar. The trade window still uses the primary bar time from Times[0][0]. The
-			// stop-limit price comes from the 1-minute bar, via Highs[1] and Lows[1].
-			if(UseMicroCrossover && BarsInProgress == 2)
+			// stop-limit price comes from the 1-minute bar, via Highs[1] and Lows[1]. The stop option
+			// check above runs on primary bars only, so it is repeated here.
+			if(UseMicroCrossover && BarsInProgress == 2
+				&& !((UseATR && (UseFixedStop || UseTrailingStop)) || (UseFixedStop && UseTrailingStop))
+				&& (UseATR || UseFixedStop || UseTrailingStop))
 			{
 				if (Position.MarketPosition == MarketPosition.Flat && !UseEMACrossFilter && EnableLongTrades)
 				{
