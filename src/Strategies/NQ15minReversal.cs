@@ -175,9 +175,9 @@ namespace NinjaTrader.NinjaScript.Strategies
 
 			else if (State == State.DataLoaded)
 			{
-				EMA1 = EMA(Close, Convert.ToInt32(EMA1Period)); 
-				EMA2 = EMA(Close, Convert.ToInt32(EMA2Period)); 
-				EMA3 = EMA(Close, Convert.ToInt32(EMA3Period)); 
+				EMA1 = EMA(Close, EMA1Period); 
+				EMA2 = EMA(Close, EMA2Period); 
+				EMA3 = EMA(Close, EMA3Period); 
 				EMA1.Plots[0].Brush = eMA1Color;
 				EMA1.Name = "";
 				AddChartIndicator(EMA1);
