@@ -74,10 +74,10 @@ namespace NinjaTrader.NinjaScript.Strategies
 		private NinjaTrader.NinjaScript.Indicators.ATR ATR1;
 		/// <summary>
 		/// Holds the CurrentBar on which the last entry was signalled, or 0 while flat. The stop
-		/// logic uses CurrentBar == TradeCountLong to detect the signal bar itself.
+		/// logic uses CurrentBar == SignalBarLong to detect the signal bar itself.
 		/// </summary>
-		private int TradeCountLong;
-		private int TradeCountShort;
+		private int SignalBarLong;
+		private int SignalBarShort;
 		private double PreviousRange;
 		/// <summary>
 		/// Holds the working stop-limit entry so a later bar can cancel it. It stays null when the
@@ -148,12 +148,12 @@ namespace NinjaTrader.NinjaScript.Strategies
 			
 				ProfitTargetLong			= 140;
 				FixedStopLong				= 140;
-				TradeCountLong				= 0;
+				SignalBarLong				= 0;
 				EnableLongTrades			= true;
 			
 				ProfitTargetShort			= 140;
 				FixedStopShort				= 140;
-				TradeCountShort				= 0;
+				SignalBarShort				= 0;
 				EnableShortTrades			= true;
 			}
 			
@@ -344,12 +344,12 @@ namespace NinjaTrader.NinjaScript.Strategies
 				targetstop						= Math.Abs(ATR1[0]*(1/TickSize));
 			}
 
-			// Clearing the counters while flat makes the CurrentBar > TradeCount tests true on
+			// Clearing the signal bars while flat makes the CurrentBar > SignalBar tests true on
 			// every flat bar. The trailing stop updates below therefore also run between trades.
 			if(Position.MarketPosition == MarketPosition.Flat)
 			{
-				TradeCountLong					= 0;
-				TradeCountShort					= 0;
+				SignalBarLong					= 0;
+				SignalBarShort					= 0;
 			}
 			// This is the current bar's high-low range in ticks. For example, 35 points at a 0.25
 			// tick size gives 140, which is the threshold the stop rules compare against.
@@ -416,7 +416,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterLong(Qty, "Long Entry");
 								}
-								TradeCountLong			= CurrentBar;
+								SignalBarLong			= CurrentBar;
 							}
 				}
 
@@ -447,7 +447,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterShort(Qty, "Short Entry");
 								}
-								TradeCountShort		= CurrentBar;
+								SignalBarShort		= CurrentBar;
 							}
 				}
 
@@ -476,7 +476,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterLong(Qty, "Long Entry");
 								}
-								TradeCountLong		= CurrentBar;
+								SignalBarLong		= CurrentBar;
 							}
 				}
 
@@ -505,7 +505,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterShort(Qty, "Short Entry");
 								}
-								TradeCountShort		= CurrentBar;
+								SignalBarShort		= CurrentBar;
 							}
 				}
 			}
@@ -544,7 +544,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterLong(Qty, "Long Entry");
 								}
-								TradeCountLong			= CurrentBar;
+								SignalBarLong			= CurrentBar;
 							}
 				}
 
@@ -574,7 +574,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterShort(Qty, "Short Entry");
 								}
-								TradeCountShort		= CurrentBar;
+								SignalBarShort		= CurrentBar;
 							}
 				}
 
@@ -603,7 +603,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterLong(Qty, "Long Entry");
 								}
-								TradeCountLong		= CurrentBar;
+								SignalBarLong		= CurrentBar;
 							}
 				}
 
@@ -632,40 +632,40 @@ namespace NinjaTrader.NinjaScript.Strategies
 								{
 									EnterShort(Qty, "Short Entry");
 								}
-								TradeCountShort		= CurrentBar;
+								SignalBarShort		= CurrentBar;
 							}
 				}
 			}
 			// In trailing mode on the signal bar, a bar of 140 ticks or more uses the fixed tick
 			// stop. A smaller bar uses the bar's own extreme plus one tick, as set further below.
-			if (UseTrailingStop && !UseFixedStop && (CurrentBar == TradeCountLong) && PreviousRange >= 140)
+			if (UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarLong) && PreviousRange >= 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Ticks, FixedStopLong, false);
 			}
 
-			if (UseTrailingStop && !UseFixedStop && (CurrentBar == TradeCountShort) && PreviousRange >= 140)
+			if (UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarShort) && PreviousRange >= 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Ticks, FixedStopShort, false);
 			}
 
-			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == TradeCountLong) && PreviousRange < 140)
+			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarLong) && PreviousRange < 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Price, Low[0] -1*TickSize, false);
 			}
 			
-			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == TradeCountShort) && PreviousRange < 140)
+			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarShort) && PreviousRange < 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Price, High[0] + 1*TickSize, false);
 			}
 
 			// On later bars the trailing stop follows the latest bar's low. It is recalculated on
 			// every update that reaches this point.
-			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar > TradeCountLong))
+			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar > SignalBarLong))
 			{
 				SetStopLoss("Long Entry", CalculationMode.Price, Low[0] -1*TickSize, false);
 			}
 			
-			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar > TradeCountShort))
+			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar > SignalBarShort))
 			{
 				SetStopLoss("Short Entry", CalculationMode.Price, High[0] + 1*TickSize, false);
 			}
@@ -682,25 +682,25 @@ namespace NinjaTrader.NinjaScript.Strategies
 				SetStopLoss("Short Entry", CalculationMode.Ticks, FixedStopShort, false);
 			}
 
-			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == TradeCountLong) && PreviousRange < 140)
+			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarLong) && PreviousRange < 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Price, Low[0] -1*TickSize, false);
 			}
 			
-			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == TradeCountShort) && PreviousRange < 140)
+			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarShort) && PreviousRange < 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Price, High[0] + 1*TickSize, false);
 			}
 
 			// ATR mode sets both the stop and the target only on the signal bar, so they stay
 			// fixed for the rest of the trade.
-			if (UseATR && !UseTrailingStop && !UseFixedStop && (CurrentBar == TradeCountLong))
+			if (UseATR && !UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarLong))
 			{
 				SetStopLoss("Long Entry", CalculationMode.Ticks, targetstop*SLATR, false);
 				SetProfitTarget("Long Entry", CalculationMode.Ticks, targetstop*TPATR);
 			}
 
-			if (UseATR && !UseTrailingStop && !UseFixedStop && (CurrentBar == TradeCountShort))
+			if (UseATR && !UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarShort))
 			{
 				SetStopLoss("Short Entry", CalculationMode.Ticks, targetstop*SLATR, false);
 				SetProfitTarget("Short Entry", CalculationMode.Ticks, targetstop*TPATR);
