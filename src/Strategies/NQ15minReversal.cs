@@ -78,7 +78,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 		/// </summary>
 		private int SignalBarLong;
 		private int SignalBarShort;
-		private double PreviousRange;
+		private double CurrentRange;
 		/// <summary>
 		/// Holds the working stop-limit entry so a later bar can cancel it. It stays null when the
 		/// entry went in at market.
@@ -115,7 +115,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 
 				//Defaults
 				Qty							= 1;
-				PreviousRange				= 0;
+				CurrentRange				= 0;
 
 				PreviousUpBar				= false;
 				PreviousDownBar				= false;
@@ -353,7 +353,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 			}
 			// This is the current bar's high-low range in ticks. For example, 35 points at a 0.25
 			// tick size gives 140, which is the threshold the stop rules compare against.
-			PreviousRange 						= Instrument.MasterInstrument.RoundToTickSize((High[0] - Low[0]) * (1/TickSize));
+			CurrentRange 						= Instrument.MasterInstrument.RoundToTickSize((High[0] - Low[0]) * (1/TickSize));
 
 			if (Close[1] > Open[1])
 			{
@@ -638,22 +638,22 @@ namespace NinjaTrader.NinjaScript.Strategies
 			}
 			// In trailing mode on the signal bar, a bar of 140 ticks or more uses the fixed tick
 			// stop. A smaller bar uses the bar's own extreme plus one tick, as set further below.
-			if (UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarLong) && PreviousRange >= 140)
+			if (UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarLong) && CurrentRange >= 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Ticks, FixedStopLong, false);
 			}
 
-			if (UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarShort) && PreviousRange >= 140)
+			if (UseTrailingStop && !UseFixedStop && (CurrentBar == SignalBarShort) && CurrentRange >= 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Ticks, FixedStopShort, false);
 			}
 
-			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarLong) && PreviousRange < 140)
+			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarLong) && CurrentRange < 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Price, Low[0] -1*TickSize, false);
 			}
 			
-			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarShort) && PreviousRange < 140)
+			if (UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarShort) && CurrentRange < 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Price, High[0] + 1*TickSize, false);
 			}
@@ -672,22 +672,22 @@ namespace NinjaTrader.NinjaScript.Strategies
 			
 			// With no stop mode selected, this branch is never reached, because the check near the
 			// top returns first.
-			if(!UseTrailingStop && !UseFixedStop && !UseATR && PreviousRange >= 140)
+			if(!UseTrailingStop && !UseFixedStop && !UseATR && CurrentRange >= 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Ticks, FixedStopLong, false);
 			}
 			
-			if(!UseTrailingStop && !UseFixedStop && !UseATR && PreviousRange >= 140)
+			if(!UseTrailingStop && !UseFixedStop && !UseATR && CurrentRange >= 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Ticks, FixedStopShort, false);
 			}
 
-			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarLong) && PreviousRange < 140)
+			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarLong) && CurrentRange < 140)
 			{
 				SetStopLoss("Long Entry", CalculationMode.Price, Low[0] -1*TickSize, false);
 			}
 			
-			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarShort) && PreviousRange < 140)
+			if(!UseTrailingStop && !UseFixedStop && !UseATR && (CurrentBar == SignalBarShort) && CurrentRange < 140)
 			{
 				SetStopLoss("Short Entry", CalculationMode.Price, High[0] + 1*TickSize, false);
 			}
