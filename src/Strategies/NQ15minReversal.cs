@@ -278,11 +278,11 @@ namespace NinjaTrader.NinjaScript.Strategies
 				{
 					RemoveDrawObject("newsession");
 
-					string text1;
-					text1	 	=	"Maximum Daily Loss has been reached, \r\n" +
+					string text_Loss;
+					text_Loss	=	"Maximum Daily Loss has been reached, \r\n" +
 									"NQ 15min Reversal Strategy is shutting down!";
 			
-					Draw.TextFixed(this, "MaxPnL", text1, TextPosition.TopLeft, Brushes.White, textFont1, borderColor, Brushes.Red, Opacity);
+					Draw.TextFixed(this, "MaxPnL", text_Loss, TextPosition.TopLeft, Brushes.White, textFont1, borderColor, Brushes.Red, Opacity);
 								
 				}
 			}
